@@ -31,6 +31,7 @@ public class MjHand : MBehaviour
 	[System.NonSerialized]
 	public bool started;                                        //allow/disallow certain actions
 	private int handStart;	                                    //whether taken 0,3,6,9,12 tiles
+	private int poolIdx;										//sorting order of the next tile sprite
 	private Vector3[] tilePos;					                //position of each hand-tile
 	private Vector3 gfxPos;						                //position of animation text
 	private MjAI ai;							                //the corresponding AI for CPU players

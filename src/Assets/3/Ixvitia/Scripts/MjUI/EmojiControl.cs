@@ -106,7 +106,7 @@ public class EmojiControl : MBehaviour {
 	}
 
 	public void SendMsg(string msg){
-		if(MjGameControl.instance.enabled && MjGameControl.GameMode != MjGameControl.Mode.Single){
+		if(MjGameControl.instance.enabled && MjGameControl.GameMode != MjGameControl.UserMode.Single){
 			ZalladexConnection.TcpFormPlain form = new ZalladexConnection.TcpFormPlain();
 			form.AddField("evnt", "chat");
 			form.AddField("msg", msg);
