@@ -190,10 +190,17 @@ public class MjAI
 	{
 		while (i<34 && c[i]==0)
 			i++;
+		int sh = 2*(needSets-sets)-System.Math.Min(partials,needSets-sets)-(eye?1:0);
+		int left = 0;
+		for (int j=i;j<34;j++)
+			left += c[j];
+		int slots = System.Math.Max(needSets-sets-partials,0);
+		int newSets = System.Math.Min(slots,left/3);
+		if (sh-2*newSets-System.Math.Min(slots-newSets,(left-3*newSets)/2)-(eye?0:1)>=bestShanten)
+			return;			//can't do better from here
 		if (i==34)
 		{
-			int sh = 2*(needSets-sets)-System.Math.Min(partials,needSets-sets)-(eye?1:0);
-			if (sh<bestShanten || (sh==bestShanten && groups.Count>bestGroups.Count))
+			if (sh<bestShanten)
 			{
 				bestShanten = sh;
 				bestGroups = new List<int[]>(groups);
@@ -239,7 +246,7 @@ public class MjAI
 			if (aimode>0 || aggressive>0)
 				for (int g=0;g<34;g++)
 				{
-					if (c[g]+(g==f?1:0)>=4)
+					if (c[g]+(g==f?1:0)>=4 || (c[g]==0 && Company(c, g)<=-3))
 						continue;
 					c[g]++;
 					if (Shanten(c)<sh)
