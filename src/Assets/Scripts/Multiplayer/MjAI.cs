@@ -71,23 +71,15 @@ public class MjAI
 		List<MjTile> left = new List<MjTile>(hand);
 		left.Remove(thrw);
 		int[] counts = Count(left);
+		for (int f=0;f<34;f++)
+			if (counts[f]>=2)
+				result[counts[f]>=3?0:1].Add(left.Where(x=>x.face==f).ToArray());
 		foreach (int[] g in BestSplit(counts))
 		{
-			int kind;
-			if (g.Length==3 && g[0]==g[1])
-				kind = 0;
-			else if (g.Length==2 && g[0]==g[1])
-				kind = 1;
-			else if (g.Length==2 && g[1]==g[0]+2)
-				kind = 2;
-			else if (g.Length==2 && (g[0]%9==0 || g[0]%9==7))
-				kind = 3;
-			else if (g.Length==2)
-				kind = 4;
-			else
+			if (g.Length!=2 || g[0]==g[1])
 				continue;
-			int[] faces = kind==0 && counts[g[0]]==4 ? new int[]{g[0],g[0],g[0],g[0]} : g;
-			result[kind].Add(ToTiles(new List<int[]>{faces}, left)[0]);
+			int kind = g[1]==g[0]+2 ? 2 : (g[0]%9==0 || g[0]%9==7) ? 3 : 4;
+			result[kind].Add(ToTiles(new List<int[]>{g}, left)[0]);
 		}
 		return result;
 	}
