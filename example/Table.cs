@@ -80,8 +80,7 @@ public static class Table {
 
 		EmojiControl emoji = Widget<EmojiControl>("Emoji", t);
 		GameObject chatPanel = Obj("ChatPanel", t, false);
-		emoji.closeButton = Widget<ButtonSwitchPanel>("Close", chatPanel.transform);
-		emoji.closeButton.gameObject.AddComponent<UISprite>();
+		emoji.closeButton = Widget<UISprite>("Close", chatPanel.transform).gameObject.AddComponent<ButtonSwitchPanel>();
 		emoji.closeButton.targetPanel = Obj("ChatOpen", t);
 		emoji.emoScale = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 1.2f), new Keyframe(1, 1));
 		for(int s = 0; s < 4; s++){

@@ -57,10 +57,22 @@ namespace UnityEngine {
 			for(float t = 0; t < seconds - 1e-4f; t += dt) Frame(dt);
 		}
 
+		// as Unity's serializer does, a script's strings and arrays are never null
 		internal static void Attach(GameObject go, Component c){
 			c.go = go;
 			go.components.Add(c);
-			if(c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);
+			if(!(c is MonoBehaviour)) return;
+			behaviours.Add((MonoBehaviour)c);
+			foreach(FieldInfo f in Serialized(c.GetType()))
+				if(f.GetValue(c) == null && f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
+				else if(f.GetValue(c) == null && f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+
+		static IEnumerable<FieldInfo> Serialized(Type type){
+			for(Type t = type; t != typeof(Component) && t != null; t = t.BaseType)
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+						yield return f;
 		}
 
 		// brings every behaviour under go in line with its active and enabled state
@@ -160,6 +172,9 @@ namespace UnityEngine {
 			GameObject go = new GameObject(src.name);
 			go.mActive = src.mActive;
 			go.layer = src.layer;
+			go.transform.localPosition = src.transform.localPosition;
+			go.transform.localScale = src.transform.localScale;
+			go.transform.yaw = src.transform.yaw;
 			map[src] = go;
 			map[src.transform] = go.transform;
 			foreach(Component c in src.components){
@@ -178,13 +193,8 @@ namespace UnityEngine {
 		}
 
 		static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map){
-			for(Type t = src.GetType(); t != typeof(Component) && t != null; t = t.BaseType){
-				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){
-					if(!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || f.IsInitOnly) continue;
-					if(typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					f.SetValue(dst, MapValue(f.GetValue(src), map));
-				}
-			}
+			foreach(FieldInfo f in Serialized(src.GetType()))
+				f.SetValue(dst, MapValue(f.GetValue(src), map));
 		}
 
 		static object MapValue(object v, Dictionary<Object, Object> map){
