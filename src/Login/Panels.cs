@@ -4,6 +4,7 @@ using ZallaDexLogin;
 
 public enum FriendPanelType { MyList, Search, Invite, Battle }
 
+//the player's saved state
 public class MjSave {
 	public static MjSave instance = new MjSave();
 	public string playerName;
@@ -11,7 +12,14 @@ public class MjSave {
 	public int coin;
 	public int gem;
 	public int credit;
-	public static void earnCurrency(InGameCurrency currency, int amount){}
+	public static void earnCurrency(InGameCurrency currency, int amount){
+		if(currency == InGameCurrency.coin)
+			instance.coin += amount;
+		else if(currency == InGameCurrency.gem)
+			instance.gem += amount;
+		else
+			instance.credit += amount;
+	}
 }
 
 public class MjFriend {
@@ -56,4 +64,14 @@ public class TrophyData {
 
 public class TrophyPanel : MonoBehaviour {
 	public static TrophyData[] Trophy = new TrophyData[0];
+
+	//the player's trophies as the game server sends them
+	public static void Load(SimpleJSON.JSONNode list){
+		Trophy = new TrophyData[list.Count];
+		for(int i = 0; i < Trophy.Length; i++){
+			SimpleJSON.JSONNode t = list[i], r = t["reward"];
+			Trophy[i] = new TrophyData(){ TrophyName = t["TrophyName"], achieved = t["achieved"].AsBool, collected = t["collected"].AsBool, progress = t["progress"],
+				reward = new TrophyReward(){ amount = r["amount"].AsInt, rewardType = r["rewardType"].AsInt, rewardEnum = r["rewardEnum"].AsInt, item = r["item"] } };
+		}
+	}
 }

@@ -80,6 +80,7 @@ public class UIButton : MonoBehaviour {
 }
 
 // Calls a method by name on its target.
+[System.Serializable]
 public class EventDelegate {
 	public MonoBehaviour target;
 	public string methodName;

@@ -10,6 +10,7 @@ namespace SimpleJSON {
 		public virtual int Count { get { return 0; } }
 		public virtual string Value { get { return null; } }
 		public int AsInt { get { int v; if(int.TryParse(Value, out v)) return v; double d; return double.TryParse(Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? (int)d : 0; } }
+		public bool AsBool { get { return Value == "true" || Value == "1"; } }
 		public static implicit operator string(JSONNode node){ return node == null ? null : node.Value; }
 		public static bool operator ==(JSONNode a, object b){
 			if(ReferenceEquals(a, b)) return true;

@@ -206,6 +206,11 @@ namespace UnityEngine {
 				for(int i = 0; i < a.Length; i++) n.SetValue(MapValue(a.GetValue(i), map), i);
 				return n;
 			}
+			if(v != null && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string) && !(v is IList)){
+				object n = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+				foreach(FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) f.SetValue(n, MapValue(f.GetValue(v), map));
+				return n;
+			}
 			if(v is IList && v.GetType().IsGenericType){
 				IList n = (IList)Activator.CreateInstance(v.GetType());
 				foreach(object e in (IList)v) n.Add(MapValue(e, map));
