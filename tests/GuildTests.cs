@@ -248,7 +248,8 @@ public class GuildTests : ServerScene {
 		Assert.Equal(140, chat.myInput.value.Length);
 		chat.myInput.value = "[FF0000]你好[-]\n";
 		Assert.Equal("", chat.myInput.value);
-		Until(() => server.data["chats"].AsArray().Count == 4);
+		Until(() => server.data["chats"].AsArray().Count == 4, 0.001f);
+		for(int i = 0; i < 200; i++){ Host.Frame(0.001f); System.Threading.Thread.Sleep(1); }
 		server.SendChat(Player(2), "歡迎");
 		Until(() => chat.textList.textLabel.text.EndsWith("小美: 歡迎"));
 		Assert.Equal(1, chat.textList.textLabel.text.Split("阿明: 你好").Length - 1);

@@ -88,12 +88,12 @@ namespace GameServerStub {
 					case "signin": res["trophies"] = me["trophies"].DeepClone(); break;
 					case "guild": GuildAction(me, f, res); break;
 					case "friend": FriendAction(me, f, res); break;
-					case "trophy": Collect(me, f["arg"]); break;
+					case "trophy": Collect(me, f["arg"]); res["items"] = me["items"].DeepClone(); break;
 					case "chatread": ReadChat(me, int.Parse(f["lastID"]), res); break;
 					case "chatsend": res["message"] = SendChat(me, f["msg"]).ToString(); break;
 					default: throw new InvalidOperationException("unknown action " + path);
 					}
-					PlayerState(me, res);
+					if(path != "trophy") PlayerState(me, res);	// the client adds the reward itself
 				}
 				catch(InvalidOperationException ex){ error = ex.Message; }
 				res["error"] = error;

@@ -18,6 +18,13 @@ namespace TextLocalization {
 			{"coin", "金幣"},
 			{"gem", "寶石"},
 			{"credit", "點數"},
+			{"TLE00000", "無稱號"},
+			{"TLE00001", "雀士"},
+			{"TLE00002", "雀豪"},
+			{"TLE00003", "雀聖"},
+			{"TLE00004", "雀王"},
+			{"TLE00005", "雀神"},
+			{"TLE00006", "雀帝"},
 		};
 
 		//the zh-TW text of a key; an unknown key reads as itself
