@@ -46,6 +46,7 @@ public static class Table {
 			pool.templates[keys.Length + k] = Widget<GFX>(gfx[k], t, false);
 
 		Widget<MjDiscard>("Discard", t);
+		Widget<ZalladexConnection.MultiplayerNetwork>("Network", t);
 
 		MjGameControl game = Widget<MjGameControl>("MjGameControl", t);
 		for(int s = 0; s < 4; s++){

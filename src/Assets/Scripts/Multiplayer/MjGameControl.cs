@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DarkTonic.MasterAudio;
+using SimpleJSON;
+using ZalladexConnection;
 
 //the table: the wall, the seats, the turns and the end of a round
 public class MjGameControl : MBehaviour
@@ -55,6 +57,8 @@ public class MjGameControl : MBehaviour
 	{
 		if (GameMode==UserMode.Single)
 			NewRound();
+		else
+			JoinTable();
 	}
 
 	#region Wall
@@ -464,12 +468,134 @@ public class MjGameControl : MBehaviour
 	#endregion
 
 	#region Online
+	private Queue<JSONNode> netEvents = new Queue<JSONNode>();
+	private int netLeft;
+
+	//joins a table of the table server; its events are played one after the other
+	public void JoinTable()
+	{
+		MultiplayerNetwork.instance.onEvent = e=>netEvents.Enqueue(e);
+		MultiplayerNetwork.instance.Connect();
+		Send("join", "name", names[0]);
+		StartCoroutine(NetLoop());
+	}
+
+	private void Send(string evnt, params string[] fields)
+	{
+		TcpFormPlain form = new TcpFormPlain();
+		form.AddField("evnt", evnt);
+		for (int i=0;i<fields.Length;i+=2)
+			form.AddField(fields[i], fields[i+1]);
+		MultiplayerNetwork.instance.Query(form);
+	}
+
+	private IEnumerator NetLoop()
+	{
+		while (true)
+		{
+			while (netEvents.Count==0)
+				yield return null;
+			JSONNode e = netEvents.Dequeue();
+			int seat = e["seat"].AsInt;
+			bool silent = e["silent"].AsBool;				//catching up after joining late
+			MjTile tile = (MjTile)e["tile"].AsInt;
+			switch ((string)e["evnt"])
+			{
+			case "deal":
+				gameOver = false;
+				winner = -1;
+				resultLabel.text = string.Empty;
+				MjDiscard.instance.Clear();
+				HideOffers();
+				netLeft = 144;
+				dealer = e["dealer"].AsInt;
+				for (int s=0;s<4;s++)
+				{
+					players[s].Clear();
+					winds[s] = (s-dealer+4)%4;
+					players[s].SetWind(winds[s]);
+					nameTags[s].Setup(names[s], winds[s]);
+					players[s].StartingHand(e["hands"][s]);
+				}
+				for (int s=0;s<4;s++)
+				{
+					if (silent)
+						players[s].BeginSilent();
+					else
+						players[s].Begin();
+				}
+				while (players.Any(p=>!p.started))
+					yield return null;
+				Send("ready");
+				break;
+			case "draw":
+				if (silent)
+					players[seat].DrawSilent(e["tiles"]);
+				else
+					yield return players[seat].Draw(e["tiles"]);
+				break;
+			case "turn":
+				players[seat].GiveDiscardTurn();
+				break;
+			case "throw":
+				if (silent)
+					players[seat].ThrowSilent(tile);
+				else
+					yield return players[seat].Throw(tile);
+				if (seat!=0 && !silent)
+					yield return StartCoroutine(NetClaims(seat, tile));
+				break;
+			case "meld":
+				if (silent)
+					players[seat].MeldSilent(tile, e["type"].AsInt);
+				else
+					yield return players[seat].Meld(tile, e["type"].AsInt);
+				break;
+			case "swap":
+				players[0].Swap(Ints(e["old"]), Ints(e["new"]));
+				players[0].finishMultiSwapTile();
+				break;
+			case "chat":
+				EmojiControl.Instance.ShowMsg(seat, e["msg"]);
+				break;
+			case "end":
+				if (e["winner"].AsInt<0)
+					OutOfTile();
+				break;
+			}
+		}
+	}
+
+	private static int[] Ints(JSONNode list)
+	{
+		int[] result = new int[list.Count];
+		for (int i=0;i<result.Length;i++)
+			result[i] = list[i].AsInt;
+		return result;
+	}
+
+	//the human's claim on another seat's throw goes to the server, a pass too; meld types are 1<<bit
+	private IEnumerator NetClaims(int thrower, MjTile tile)
+	{
+		int check = players[0].MeldableCheck(tile, thrower!=3);
+		lastMeld = check.HasBit(5) ? 6 : 0;
+		if (check!=0 && !players[0].auto)
+			yield return StartCoroutine(OfferClaims(tile, check));
+		if (lastMeld==0)
+			Send("pass");
+		else
+			Send("meld", "type", (1<<(lastMeld-1)).ToString(), "tile", ((int)tile).ToString());
+	}
+
 	public void DrawMultiTile(int count)
 	{
+		netLeft -= count;
+		tileLeftLabel.text = netLeft.ToString();
 	}
 
 	public void SendThrow(int tile)
 	{
+		Send("throw", "tile", tile.ToString());
 	}
 	#endregion
 }
