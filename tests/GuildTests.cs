@@ -125,20 +125,26 @@ public class GuildTests : ServerScene {
 	[Fact]
 	public void MasterSeesTheGuildAndHandlesApplicants(){
 		Player(6)["guildID"] = 1;
+		Player(5)["guildID"] = 1;
+		Player(5)["guildRole"] = 0;
 		SignIn("阿明");
 		Open();
 		Assert.Equal(("3", "阿明", "3/36", "5,000", "一起胡!"), (panel.level.text, panel.guildMaster.text, panel.memberCount.text, panel.weekly.text, panel.motto.text));
 		Assert.Equal(new[]{ "阿明:會長", "小美:幹部", "大雄:成員" }, Members(panel.panelTrans));
-		Assert.Equal(new[]{ "阿福:申請者", "胖虎:申請者" }, Members(panel.panelTrans2));
+		Assert.Equal("2小時前", Items<GuildMemberItem>(panel.panelTrans)[1].lastSeen.text);
+		Assert.Equal(new[]{ "阿福:申請者", "靜香:申請者" }, Members(panel.panelTrans2));
 		Assert.True(panel.mottoButton.activeSelf && panel.disbandButton.activeSelf && panel.applicantButton.activeSelf);
 		Assert.False(panel.leaveButton.activeSelf || panel.memberButton.activeSelf);
+		panel.panelTrans2.localPosition = new Vector3(0, 160, 0);
+		Host.Frame();
+		Assert.Equal(new[]{ "靜香:申請者", "胖虎:申請者" }, Members(panel.panelTrans2));
 
 		Items<GuildMemberItem>(panel.panelTrans2)[1].Reject();
 		Until(() => !Loading.isShowing);
 		Items<GuildMemberItem>(panel.panelTrans2)[0].Accept();
 		Until(() => panel.memberCount.text == "4/36");
 		Assert.Equal(new[]{ "阿明:會長", "小美:幹部", "大雄:成員" }, Members(panel.panelTrans));
-		Assert.Empty(Members(panel.panelTrans2));
+		Assert.Equal(new[]{ "靜香:申請者" }, Members(panel.panelTrans2));
 		Assert.Equal(0, (int)Player(6)["guildID"]);
 
 		panel.panelTrans.localPosition = new Vector3(0, 160, 0);

@@ -188,6 +188,19 @@ public class TableTests : Scene {
 	}
 
 	[Fact]
+	public void SureWinHoldsTheWinningTileForTheDrawAfterReach(){
+		MjGameControl.reserve = 0;						// the last W lies in the tail
+		Start(Waiting, 30, 30, 2);
+		Press(game.reachButton);
+		CheatControl.WinAfterReach();
+		Tap(30);
+		Press(game.winButton);
+		Until(() => game.resultLabel.text != "");
+		Assert.Equal((0, 29), (game.winner, me.Hand[16].face));
+		Assert.Contains("SP003_a", DarkTonic.MasterAudio.MasterAudio.played);
+	}
+
+	[Fact]
 	public void SelfDrawnWinScoresItsTai(){
 		Start(new[]{ 0,1,2, 3,4,5, 6,7,8, 9,10,11, 12,13,14, 24,24 });
 		Press(game.winButton);

@@ -48,7 +48,7 @@ namespace GameServerStub {
 					HttpListenerContext ctx;
 					try { ctx = listener.GetContext(); } catch { return; }
 					try { lock(this) Handle(ctx); }
-					catch(Exception ex){ Console.Error.WriteLine(ex); ctx.Response.StatusCode = 500; ctx.Response.Close(); }
+					catch(Exception ex){ Console.Error.WriteLine(ex); try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch(ObjectDisposedException){} }
 				}
 			}){ IsBackground = true }.Start();
 		}
@@ -95,7 +95,7 @@ namespace GameServerStub {
 					}
 					if(path != "trophy") PlayerState(me, res);	// the client adds the reward itself
 				}
-				catch(InvalidOperationException ex){ error = ex.Message; }
+				catch(Exception ex) when(ex is InvalidOperationException || ex is KeyNotFoundException || ex is FormatException){ error = ex.Message; }
 				res["error"] = error;
 				reply = Encoding.UTF8.GetBytes(res.ToJsonString());
 			}
