@@ -26,7 +26,7 @@ namespace GameServerStub {
 		public static void Main(string[] args){
 			string path = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "sample.json");
 			Server s = new Server(File.ReadAllText(path));
-			s.Start(args.Length > 1 ? int.Parse(args[1]) : 0);
+			s.Start(args.Length > 1 ? int.Parse(args[1]) : 8080);
 			Console.WriteLine("game server on http://127.0.0.1:" + s.port + "/");
 			Thread.Sleep(Timeout.Infinite);
 		}
