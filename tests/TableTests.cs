@@ -40,9 +40,9 @@ public class TableTests : Scene {
 		return wall.ToArray();
 	}
 
-	int[] seat1 = S1;
+	int[] seat1 = S1, seat2 = S2;
 	void Start(int[] dealer, params int[] draws){
-		MjGameControl.stackedWall = Wall(dealer, new[]{ seat1, S2, S3 }, draws);
+		MjGameControl.stackedWall = Wall(dealer, new[]{ seat1, seat2, S3 }, draws);
 		game.transform.parent.gameObject.SetActive(true);
 	}
 
@@ -118,6 +118,20 @@ public class TableTests : Scene {
 		Until(() => me.discardTurn && !game.melding);
 		Assert.Equal(17, Count(me));
 		Assert.DoesNotContain(me.Hand.Skip(3), t => t.face == 4);
+	}
+
+	[Fact]
+	public void CpuWaitingOnTheAddedKongRobsIt(){
+		seat2 = new[]{ 0,0,0, 7,7,7, 8,8,8, 12,12,12, 3, 24,24, 30 };
+		Start(Scattered, 4, 30, 5, 2);
+		Tap(30);
+		Press(game.meldButtons[1]);
+		me.cheat = 4*4 + 4;
+		Tap(26);
+		Press(game.kongButton);
+		Until(() => game.resultLabel.text != "");
+		Assert.Equal((2, 4), (game.winner, game.players[2].Hand[16].face));
+		Assert.True(game.points[0].HasBit(22));
 	}
 
 	[Fact]
