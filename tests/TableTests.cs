@@ -40,9 +40,9 @@ public class TableTests : Scene {
 		return wall.ToArray();
 	}
 
-	int[] seat1 = S1, seat2 = S2;
+	int[] seat1 = S1, seat2 = S2, seat3 = S3;
 	void Start(int[] dealer, params int[] draws){
-		MjGameControl.stackedWall = Wall(dealer, new[]{ seat1, seat2, S3 }, draws);
+		MjGameControl.stackedWall = Wall(dealer, new[]{ seat1, seat2, seat3 }, draws);
 		game.transform.parent.gameObject.SetActive(true);
 	}
 
@@ -131,6 +131,25 @@ public class TableTests : Scene {
 		Press(game.kongButton);
 		Until(() => game.resultLabel.text != "");
 		Assert.Equal((2, 4), (game.winner, game.players[2].Hand[16].face));
+		Assert.True(game.points[0].HasBit(22));
+	}
+
+	[Fact]
+	public void PlayerRobsACpusAddedKong(){
+		seat1 = new[]{ 9,10,11, 21,22,23, 24,25,26, 12,13, 28,28, 31,31, 33 };
+		seat3 = new[]{ 17,17, 29,29, 32,32, 25,25, 21,21, 13,13, 33,33, 14,14 };
+		Start(new[]{ 0,1,2, 3,4,5, 6,7,8, 18,19,20, 15,16, 27,27, 30 }, 17, 30, 30, 30, 17);
+		Press(game.passButton);
+		Tap(30);
+		Press(game.passButton);								// the win on seat 1's 9s: seat 3 pongs it
+		Until(() => !game.passButton.gameObject.activeSelf);
+		Press(game.passButton);								// a chow of seat 3's 4p
+		Until(() => !game.passButton.gameObject.activeSelf);
+		Press(game.passButton);								// reach on the draw
+		Tap(30);
+		Press(game.winButton);
+		Until(() => game.resultLabel.text != "");
+		Assert.Equal((0, 17), (game.winner, me.Hand[16].face));
 		Assert.True(game.points[0].HasBit(22));
 	}
 
