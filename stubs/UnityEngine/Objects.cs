@@ -117,7 +117,6 @@ namespace UnityEngine {
 		float rad { get { return yaw*(float)Math.PI/180f; } }
 		public Vector3 right { get { return new Vector3((float)Math.Cos(rad), 0, -(float)Math.Sin(rad)); } }
 		public Vector3 forward { get { return new Vector3((float)Math.Sin(rad), 0, (float)Math.Cos(rad)); } }
-		public Vector3 up { get { return Vector3.up; } }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle){
 			if(axis.y < 0) angle = -angle;
 			float a = angle*(float)Math.PI/180f;
@@ -140,7 +139,6 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(IEnumerator routine){ return Host.StartCoroutine(this, routine); }
 		public void StopAllCoroutines(){ Host.StopCoroutines(this); }
 		public void Invoke(string methodName, float time){ Host.invokes.Add(new Host.Pending{ owner = this, method = methodName, at = Time.time + time }); }
-		public static void print(object message){ Console.WriteLine(message); }
 	}
 
 	public class Coroutine {

@@ -57,9 +57,6 @@ public struct MjTile : IComparable<MjTile>, IEquatable<MjTile> {
 	public override int GetHashCode(){
 		return id;
 	}
-	public override string ToString(){
-		return id.ToString();
-	}
 }
 
 public static class MjStatic {
