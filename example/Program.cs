@@ -12,7 +12,7 @@ public static class Program {
 		if(f < 0) return "";
 		if(f >= 34) return "f" + (f - 33);
 		if(f >= 27) return honours[f - 27];
-		return (f % 9 + 1) + "mps"[f / 9].ToString();
+		return (f % 9 + 1) + "msp"[f / 9].ToString();
 	}
 
 	public static void Main(string[] args){

@@ -203,7 +203,7 @@ public class MoreButtonTests : Scene {
 		UICamera.Click(no);
 		Assert.False(answer);
 		Assert.False(w.window.activeSelf);
-		ConfirmationWindow.Create("購買？", new ItemCost(InGameCurrency.coin, 12345), x => answer = x);
+		ConfirmationWindow.Create("購買？", new ItemCost(InGameCurrency.coin, 12399), x => answer = x);
 		Assert.Equal("購買？", w.halfDes.text);
 		Assert.Equal("1.23萬", w.priceLabel.text);
 		Assert.True(w.coin.enabled && !w.gem.enabled);

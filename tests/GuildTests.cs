@@ -259,6 +259,8 @@ public class GuildTests : ServerScene {
 		server.SendChat(Player(2), "歡迎");
 		Until(() => chat.textList.textLabel.text.EndsWith("小美: 歡迎"));
 		Assert.Equal(1, chat.textList.textLabel.text.Split("阿明: 你好").Length - 1);
-		Assert.Equal("你好\n", (string)server.data["chats"][3]["msg"]);
+		Assert.Equal("你好", (string)server.data["chats"][3]["msg"]);
+		chat.myInput.value = "\n";
+		Assert.EndsWith("小美: 歡迎", chat.textList.textLabel.text);
 	}
 }

@@ -8,6 +8,7 @@ using Xunit;
 public abstract class Scene : IDisposable {
 	protected Scene(){
 		Host.Reset();
+		UICamera.fallThrough = null;
 		DarkTonic.MasterAudio.MasterAudio.played.Clear();
 	}
 

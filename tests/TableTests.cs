@@ -166,11 +166,14 @@ public class TableTests : Scene {
 
 	[Fact]
 	public void PlayerChowsFromTheSeatBefore(){
-		Start(Scattered, 30, 30, 2);
+		Start(Scattered.Select(f => f == 0 ? 2 : f).ToArray(), 30, 30, 5);
 		Tap(30);
-		Press(game.meldButtons[2]);
+		Press(game.meldButtons[4]);
 		Until(() => me.discardTurn);
-		Assert.Equal(new[]{2, 3, 4}, Faces(me, 0, 3));
+		Assert.Equal(new[]{3, 4, 5}, Faces(me, 0, 3));
+		UICamera.Click(Sprite(2).gameObject);				// 3m is frozen by the chow
+		Host.Run(1f);
+		Assert.True(me.discardTurn && MjDiscard.instance.Tiles.All(t => t.face != 2));
 	}
 
 	void CpuClaims(int tap, int seat, params int[] meld){

@@ -57,7 +57,7 @@ public class TouchTests : Scene {
 		Assert.Equal(-0.1f, cam.position.x, 4);
 		Drag(0.03f, 60);
 		float stopped = cam.position.x;
-		Assert.InRange(stopped, -1.3f, -1f);
+		Assert.Equal(-1f, stopped, 2);
 		Drag(0.03f, 20);
 		Assert.Equal(stopped, cam.position.x);
 		Drag(-0.03f, 10);

@@ -73,5 +73,9 @@ public class TrophyTests : ServerScene {
 		Assert.Equal("雀豪", UITooltip.shown);
 		panel.gameObject.SetActive(false);
 		Assert.Null(UITooltip.shown);
+		Open()[2].Collect();
+		Until(() => !Loading.isShowing);
+		panel.gameObject.SetActive(true);
+		Assert.Equal((Color.white, Color.white), (all[2].sprite.color, all[2].back.color));
 	}
 }

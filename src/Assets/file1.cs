@@ -273,12 +273,14 @@ public class TouchBackground : MonoBehaviour {
 			if(bounce==1){
 				if(!right.stop){
 					momentum.x=0f;
+					old.x=0f;
 					bounce=2;
 				}
 			}
 			if(bounce==-1){
 				if(!left.stop){
 					momentum.x=0f;
+					old.x=0f;
 					bounce=-2;
 				}
 			}
@@ -301,12 +303,14 @@ public class TouchBackground : MonoBehaviour {
 			if(bounceY==1){
 				if(!top.stop){
 					momentum.y=0f;
+					old.y=0f;
 					bounceY=2;
 				}
 			}
 			if(bounceY==-1){
 				if(!bottom.stop){
 					momentum.y=0f;
+					old.y=0f;
 					bounceY=-2;
 				}
 			}

@@ -15,12 +15,12 @@ public class ItemCost {
 }
 
 public static class StringFunction {
-	//coins in 萬 and 億 once they grow long
+	//coins in 萬 and 億 once they grow long, cut to two decimals
 	public static string MjCoinString(int amount){
 		if(amount >= 100000000)
-			return (amount / 100000000f).ToString("0.##") + "億";
+			return (amount / 1000000 / 100m).ToString("0.##") + "億";
 		if(amount >= 10000)
-			return (amount / 10000f).ToString("0.##") + "萬";
+			return (amount / 100 / 100m).ToString("0.##") + "萬";
 		return amount.ToString("N0");
 	}
 }

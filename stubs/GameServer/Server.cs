@@ -15,7 +15,8 @@ using System.Threading;
 namespace GameServerStub {
 	public class Server {
 		public JsonObject data;
-		public DateTime now = DateTime.Now;			// the server's clock
+		DateTime? clock;
+		public DateTime now { get { return clock ?? DateTime.Now; } set { clock = value; } }	// the server's clock; a test may fix it
 		HttpListener listener;
 		public int port;
 

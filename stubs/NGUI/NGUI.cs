@@ -100,10 +100,11 @@ public static class UICamera {
 	// the host's input: a touch that goes down on a GameObject (null falls through)
 	public static void Press(GameObject go){
 		dragged = false;
-		Target(go).SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Target(go)?.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 	}
 	public static void Release(GameObject go){
 		go = Target(go);
+		if(go == null) return;
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		if(!dragged) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 	}
@@ -111,9 +112,13 @@ public static class UICamera {
 	public static void Drag(GameObject go, Vector2 delta){
 		dragged = true;
 		lastTouchPosition += delta;
-		Target(go).SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		Target(go)?.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
 	}
-	static GameObject Target(GameObject go){ return go ?? fallThrough; }
+	// a disabled collider takes no touch; with no fallThrough nothing does
+	static GameObject Target(GameObject go){
+		Collider col = go == null ? null : go.GetComponent<Collider>();
+		return go == null || col != null && !col.enabled ? fallThrough : go;
+	}
 }
 
 public static class UITooltip {

@@ -13,6 +13,9 @@ public class TitleSprite : MBehaviour {
 		if(GameServer.ItemList[trophy] == null) {
 			sprite.color = Color.gray;
 			back.color = Color.gray;
+		} else {
+			sprite.color = Color.white;
+			back.color = Color.white;
 		}
 	}
 

@@ -84,7 +84,7 @@ public class GuildChat : MonoBehaviour
 		
 		if(textList != null)
 		{
-			string text = NGUIText.StripSymbols(myInput.value);
+			string text = NGUIText.StripSymbols(myInput.value.Replace("\n", string.Empty));
 			
 			if(!string.IsNullOrEmpty(text))
 			{
