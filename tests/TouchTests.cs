@@ -65,6 +65,13 @@ public class TouchTests : Scene {
 		UICamera.Release(null);
 		Host.Run(1f);
 		Assert.Equal(stopped + 0.3f, cam.position.x, 3);
+		bg.top.transform.position = new Vector3(0, 0, -9.5f); bg.top.outwards = new Vector3(0, 0, 1);
+		Host.Frame();
+		UICamera.Press(null);
+		UICamera.Drag(null, new Vector2(0, -3));
+		UICamera.Release(null);
+		Host.Run(3f);
+		Assert.Equal(-9.5f, cam.position.z, 1);
 	}
 
 	[Fact]
