@@ -261,6 +261,7 @@ public class GuildTests : ServerScene {
 		Assert.Equal(1, chat.textList.textLabel.text.Split("阿明: 你好").Length - 1);
 		Assert.Equal("你好", (string)server.data["chats"][3]["msg"]);
 		chat.myInput.value = "\n";
+		Assert.Equal("", chat.myInput.value);
 		Assert.EndsWith("小美: 歡迎", chat.textList.textLabel.text);
 	}
 }

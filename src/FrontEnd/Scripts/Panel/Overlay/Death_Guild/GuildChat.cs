@@ -84,7 +84,8 @@ public class GuildChat : MonoBehaviour
 		
 		if(textList != null)
 		{
-			string text = NGUIText.StripSymbols(myInput.value.Replace("\n", string.Empty));
+			myInput.value = myInput.value.Replace("\n", string.Empty);
+			string text = NGUIText.StripSymbols(myInput.value);
 			
 			if(!string.IsNullOrEmpty(text))
 			{
