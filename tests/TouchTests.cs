@@ -96,6 +96,11 @@ public class TouchTests : Scene {
 		Host.Run(0.2f);
 		UICamera.Release(null);
 		Assert.Equal(new[]{ "long" }, l.got);
+		UICamera.Press(null);
+		Host.Run(0.1f);
+		UICamera.Release(null);
+		Host.Run(0.3f);
+		Assert.Equal(new[]{ "long" }, l.got);
 	}
 
 	[Fact]
@@ -112,7 +117,12 @@ public class TouchTests : Scene {
 		UICamera.Press(null);
 		UICamera.Drag(null, new Vector2(0, -100));
 		UICamera.Release(null);
-		Assert.Equal(new[]{ "hFalse", "vTrue" }, got);
+		bg.UpIsRight = true;
+		Host.Run(1.2f);
+		UICamera.Press(null);
+		UICamera.Drag(null, new Vector2(-10, 300));
+		UICamera.Release(null);
+		Assert.Equal(new[]{ "hFalse", "vTrue", "hFalse" }, got);
 	}
 
 	Draggable Piece(float x, float y){

@@ -176,7 +176,7 @@ public class TouchBackground : MonoBehaviour {
 				if(nonStack!=d){
 					if(d.collider.bounds.Intersects(b)){
 						Vector2 newPos=Random.insideUnitCircle.normalized*d.collider.bounds.size.x*1.1f;
-						return ClosestMovableNonStack(nonStack,new Vector3(delta.x+newPos.x,delta.y+newPos.y,delta.z),inwards,ttl-1);
+						return ClosestMovableNonStack(nonStack,new Vector3(delta.x+newPos.x,delta.y+newPos.y,delta.z),inwards,ttl-1,ignoreTrigger);
 					}
 				}
 			}
@@ -338,6 +338,7 @@ public class TouchBackground : MonoBehaviour {
 			}
 		}
 		if(!pressed){
+			StopAllCoroutines();
 			if(Time.time-dragTime>0.1f)
 				momentum=Vector2.zero;
 			unsetTouch();
@@ -385,7 +386,7 @@ public class TouchBackground : MonoBehaviour {
 			Vector2 delta2=UICamera.lastTouchPosition-tapPos;
 			if(delta2.x*delta2.x<delta2.y*delta2.y){
 				if(UpIsRight){
-					if(delta2.x>0){
+					if(delta2.y>0){
 						if(delta2.sqrMagnitude>Screen.height*Screen.width*0.01f){
 							if(Time.time-cooldownTimer>1f){
 								cooldownTimer=Time.time;
@@ -395,7 +396,7 @@ public class TouchBackground : MonoBehaviour {
 								tapPos=Vector2.zero;
 							}
 						}
-					}else if(delta2.x<0){
+					}else if(delta2.y<0){
 						if(delta2.sqrMagnitude>Screen.height*Screen.width*0.01f){
 							if(Time.time-cooldownTimer>1f){
 								cooldownTimer=Time.time;

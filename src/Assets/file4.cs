@@ -15,10 +15,10 @@ public class AspectRatioFixer : MonoBehaviour {
 	public fixerType type;
 	public orientationType orientation;
 	
-	static bool init=false;
-	static bool needFix=false;
-	static float fixRate=1.0f;
-	static void initialize(orientationType orient){
+	bool init=false;
+	bool needFix=false;
+	float fixRate=1.0f;
+	void initialize(orientationType orient){
 		float ratio=(float)Screen.width/(float)Screen.height;
 		if(orient==orientationType.horizontal)ratio=1f/ratio;
 		if(ratio>0.563f){

@@ -60,6 +60,7 @@ public class ButtonGeneric : MBehaviour {
 	public void Setup(EventDelegate _delegate,string _sound="Click",int _arg=0){
 		onClick.Add(_delegate);
 		sound=_sound;
+		hasSound=sound.Length>0;
 		arg=_arg;
 	}
 	public void SetTrigger(GenericTrigger _trigger){

@@ -94,6 +94,7 @@ public class FadeIn : MonoBehaviour {
 	}
 	
 	void slideOut(){
+		StopAllCoroutines();
 		StartCoroutine(tween(false));
 	}
 }

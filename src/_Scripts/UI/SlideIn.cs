@@ -59,6 +59,7 @@ public class SlideIn : MBehaviour {
 	}
 	
 	void slideOut(){
+		StopAllCoroutines();
 		StartCoroutine(tween(false));
 	}
 }
