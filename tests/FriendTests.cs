@@ -39,6 +39,8 @@ public class FriendTests : ServerScene {
 		Assert.Equal(("小美", "8", "TLE00002", "TitleBack_Bronze"), (b.m_nickName.text, b.m_level.text, b.titleSprite.spriteName, b.titleBack.spriteName));
 		Assert.Equal("上次登入: 2小時前", b.m_cooldown.text);
 		Assert.Equal(new[]{ true, false, false, false, false }, Buttons(b));
+		b.OnPetIconClick();
+		Assert.Equal("招財貓 (Lv3)\n每局多得金幣", UITooltip.shown);
 		b.Setup(GameServer.FriendList[1], FriendPanelType.MyList);
 		Assert.Equal("上次登入: 2天前", b.m_cooldown.text);
 		Assert.Equal("TitleBack_None", b.titleBack.spriteName);

@@ -263,5 +263,16 @@ public class GuildTests : ServerScene {
 		chat.myInput.value = "\n";
 		Assert.Equal("", chat.myInput.value);
 		Assert.EndsWith("小美: 歡迎", chat.textList.textLabel.text);
+
+		System.Collections.IList live = (System.Collections.IList)typeof(Host).GetField("coroutines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		int Polls(){ int most = 0; for(int i = 0; i < 100; i++){ Host.Frame(0.1f); System.Threading.Thread.Sleep(2); most = System.Math.Max(most, live.Count); } return most; }
+		go.SetActive(false);
+		Host.Run(1f);
+		go.SetActive(true);
+		Until(() => chat.myInput.collider.enabled);
+		Assert.Equal(1, Polls());
+		go.SetActive(false);
+		Polls();
+		Assert.Empty(live);
 	}
 }

@@ -232,8 +232,10 @@ public class GuildPanel : MBehaviour {
 
 	void OnApplicantProcessed(string error, string message) {
 		if(error != null) { Loading.Hide(); return; }
-		GameServer.guildQuery(GuildAction.memberList, GameServer.playerInfo.guildID, OnMemberLoaded);
-		if(applicants.Length == 0) Switch2Member();
+		GameServer.guildQuery(GuildAction.memberList, GameServer.playerInfo.guildID, delegate(string err, string msg) {
+			OnMemberLoaded(err, msg);
+			if(applicants.Length == 0) Switch2Member();
+		});
 	}
 
 	public void Switch2Applicant() {

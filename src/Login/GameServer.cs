@@ -43,11 +43,17 @@ namespace ZallaDexLogin {
 		public string type;
 	}
 
+	public class Pet {
+		public string type;
+		public int level;
+	}
+
 	public class Friend {
 		public int id;
 		public string fbid;
 		public int friendship;		//0 asked me, 1 not a friend yet, 2 friends
 		public Hero hero = new Hero();
+		public Pet pet = new Pet();
 		public string nick;			//name|title
 		public int level;
 		public DateTime lastSeen;
@@ -215,6 +221,8 @@ namespace ZallaDexLogin {
 				friends[i] = new Friend(){ id = f["id"].AsInt, fbid = f["fbid"], friendship = f["friendship"].AsInt, nick = f["nick"],
 					level = f["level"].AsInt, lastSeen = DateTime.Parse(f["lastSeen"]) };
 				friends[i].hero.type = f["hero"]["type"];
+				friends[i].pet.type = f["pet"]["type"];
+				friends[i].pet.level = f["pet"]["level"].AsInt;
 			}
 			return friends;
 		}

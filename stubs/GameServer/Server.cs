@@ -128,7 +128,7 @@ namespace GameServerStub {
 			JsonNode p = Player(id), fs = Friendship(id, viewer);
 			int state = fs == null ? 1 : (bool)fs["accepted"] ? 2 : (int)fs["from"] == id ? 0 : 1;
 			return new JsonObject{ ["id"] = id, ["fbid"] = (string)p["fbid"], ["friendship"] = state, ["hero"] = new JsonObject{ ["type"] = (string)p["hero"] },
-				["nick"] = (string)p["nick"], ["level"] = (int)p["level"], ["lastSeen"] = (string)p["lastSeen"] };
+				["pet"] = p["pet"]?.DeepClone(), ["nick"] = (string)p["nick"], ["level"] = (int)p["level"], ["lastSeen"] = (string)p["lastSeen"] };
 		}
 
 		void FriendAction(JsonNode me, Dictionary<string, string> f, JsonObject res){

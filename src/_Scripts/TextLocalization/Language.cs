@@ -25,6 +25,8 @@ namespace TextLocalization {
 			{"TLE00004", "雀王"},
 			{"TLE00005", "雀神"},
 			{"TLE00006", "雀帝"},
+			{"pet01", "招財貓"},
+			{"pet01des", "每局多得金幣"},
 		};
 
 		//the zh-TW text of a key; an unknown key reads as itself

@@ -8,6 +8,7 @@ public class GuildChat : MonoBehaviour
 	public UITextList textList;
 	public UIInput myInput;
 	bool activated;
+	bool polling;
 	int lastID;
 	List<int> chatIDList;
 
@@ -30,7 +31,8 @@ public class GuildChat : MonoBehaviour
 				textList.Add(((string)json["array"][i]["nick"]).Split('|')[0] + ": " + ((string)json["array"][i]["msg"]));
 			}
 			InputSetActive(true);
-			GoUtil.Delay(RefreshChat, 3.6f, true);
+			if(!polling) GoUtil.Delay(RefreshChat, 3.6f, true);
+			polling = true;
 		}
 	}
 	
@@ -51,8 +53,9 @@ public class GuildChat : MonoBehaviour
 					}
 				}
 			}
-			if(enabled) GoUtil.Delay(RefreshChat, 3.6f, true);
 		}
+		polling = enabled && gameObject.activeInHierarchy;
+		if(polling) GoUtil.Delay(RefreshChat, 3.6f, true);
 	}
 
 	void InputSetActive(bool On)

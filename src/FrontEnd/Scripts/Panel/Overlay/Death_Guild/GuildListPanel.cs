@@ -51,6 +51,7 @@ public class GuildListPanel : MBehaviour
 	void OnListReceived(string error, string message)
 	{
 		Loading.Hide();
+		if (error != null) return;
 		canApply = GameServer.playerInfo.guildID == 0 || GameServer.playerInfo.guildRole == 99 && (GameServer.ServerTime - GameServer.playerInfo.guildTime).TotalHours > 24;
 		if (!buttonInited)
 			InitButtons();

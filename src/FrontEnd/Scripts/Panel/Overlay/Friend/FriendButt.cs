@@ -38,6 +38,8 @@ public class FriendButt : MonoBehaviour {
 		m_FbID		= iData.fbid;
 		m_friendship = iData.friendship;
 		m_HeroType	= iData.hero.type;
+		m_PetType	= iData.pet.type;
+		m_PetLevel	= iData.pet.level;
 
 		//processing name && title	info
 		string[] nickArray	= iData.nick.Split('|');
@@ -76,7 +78,8 @@ public class FriendButt : MonoBehaviour {
 
 		m_playerPic.mainTexture = MjFriend.DefaultPortrait;
 		if(!string.IsNullOrEmpty(iData.fbid)){
-			GameServer.LoadFbProfilePic(iData.fbid, OnLoadFbPicture);
+			string fbid = iData.fbid;
+			GameServer.LoadFbProfilePic(fbid, (error, pic) => { if(fbid == m_FbID) OnLoadFbPicture(error, pic); });
 		}
 		
 		//processing button set
