@@ -73,8 +73,10 @@ public class CountDownLabel : MBehaviour {
 			timer-=1;
 			label.text = timer.ToString();
 		}
-		if( callback != null )
+		if( callback != null ){
 			callback.Invoke();
+			callback = null;
+		}
 
 		t = 0;
 		while(t<0.2f){

@@ -7,6 +7,8 @@ public class EmojiControl : MBehaviour {
 	public UILabel[] chatText = new UILabel[4];
 	public UISprite[] chatEmo = new UISprite[4];
 	public AnimationCurve emoScale;
+	int[] txtID = new int[4];		//the newest message of each player
+	int[] emoID = new int[4];
 	static Dictionary<string, string> txtDict = new Dictionary<string, string>(){
 		{"T01", "請多多指教!"},
 		{"T02", "摸不到好牌…"},
@@ -60,6 +62,7 @@ public class EmojiControl : MBehaviour {
 	}
 
 	IEnumerator showTxt(int player, string msg){
+		int id = ++txtID[player];
 		chatText[player].text = txtDict[msg];
 		chatText[player].alpha = 1f;
 		chatText[player].SetActive(true);
@@ -73,6 +76,7 @@ public class EmojiControl : MBehaviour {
 		while(timer<1f)
 		{
 			yield return null;
+			if(id != txtID[player]) yield break;
 			timer += Time.unscaledDeltaTime*3.3f;
 			chatText[player].alpha = Mathf.Lerp(1, 0, timer);
 		}
@@ -82,6 +86,7 @@ public class EmojiControl : MBehaviour {
 	}
 
 	IEnumerator showEmo(int player, string msg){
+		int id = ++emoID[player];
 		chatEmo[player].spriteName = emoDict[msg];
 		chatEmo[player].alpha = 1;
 		chatEmo[player].SetActive(true);
@@ -92,12 +97,14 @@ public class EmojiControl : MBehaviour {
 			timer += Time.unscaledDeltaTime;
 			chatEmo[player].transform.localScale = emoScale.Evaluate(timer)*Vector3.one;
 			yield return null;
+			if(id != emoID[player]) yield break;
 		}
 
 		timer = 0;
 		while(timer<1f)
 		{
 			yield return null;
+			if(id != emoID[player]) yield break;
 			timer += Time.unscaledDeltaTime*3.3f;
 			chatEmo[player].alpha = Mathf.Lerp(1, 0, timer);
 		}
