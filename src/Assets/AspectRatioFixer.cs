@@ -19,7 +19,7 @@ public class AspectRatioFixer : MonoBehaviour {
 	bool needFix=false;
 	float fixRate=1.0f;
 	void initialize(orientationType orient){
-		float ratio=(float)Screen.width/(float)Screen.height;
+		float ratio=(float)Screen.width/Screen.height;
 		if(orient==orientationType.horizontal)ratio=1f/ratio;
 		if(ratio>0.563f){
 			needFix=true;

@@ -51,8 +51,6 @@ public class MjHand : MBehaviour
 	private static bool robKingWin = false;						
 	private static SpriteSet newTile;							//temp variable used in creating tiles
 	private List<int> chTile = new List<int>();					//list of pre-rolled cheat tiles
-	private static System.Func<bool,bool> ayr;
-	private static System.Func<bool,bool> ays;
 	private static Color yellow = new Color (1f,0.9843f,0.61718f);	//selected color
 	[System.NonSerialized]
 	public bool busyCheating = false;
@@ -73,13 +71,13 @@ public class MjHand : MBehaviour
 		switch(seat)
 		{
 		case 0:
-			return Vector3.up*2.99f+Vector3.right*(0.97f*(float)idx-7.59f);
+			return Vector3.up*2.99f+Vector3.right*(0.97f*idx-7.59f);
 		case 1:
-			return Vector3.right*1.54f+Vector3.up*(-0.684f*(float)idx+1.684f);
+			return Vector3.right*1.54f+Vector3.up*(-0.684f*idx+1.684f);
 		case 2:
-			return Vector3.up*-1.54f+Vector3.right*(-1.07f*(float)idx+6f);
+			return Vector3.up*-1.54f+Vector3.right*(-1.07f*idx+6f);
 		default:
-			return Vector3.right*-1.54f+Vector3.up*(0.684f*(float)idx-1f);
+			return Vector3.right*-1.54f+Vector3.up*(0.684f*idx-1f);
 		}
 	}
 
@@ -292,7 +290,7 @@ public class MjHand : MBehaviour
 		tileFeed.Add(new List<int>());
 		for (int t=0;t<hand.Count;t++)
 			tileFeed[0].Add(hand[t].AsInt);
-		MjGameControl.instance. DrawMultiTile(hand.Count);
+		MjGameControl.instance.DrawMultiTile(hand.Count);
 	}
 	//not for the UX, only for game logic completion whem player want to escape
 	public void BeginSilent()
@@ -387,7 +385,7 @@ public class MjHand : MBehaviour
 		if (east)		//display east marker, linked with master controller
 		{
 			eastSprite.SetActive(true);
-			if ((int)MjGameControl.chain>0)
+			if (MjGameControl.chain>0)
 			{
 				chainSprite.SetActive(true);
 				chainLabel.text = MjGameControl.chain.ToString();
@@ -607,7 +605,7 @@ public class MjHand : MBehaviour
 		if (east)
 		{
 			eastSprite.SetActive(true);
-			if ((int)MjGameControl.chain>0)
+			if (MjGameControl.chain>0)
 			{
 				chainSprite.SetActive(true);
 				chainLabel.text = MjGameControl.chain.ToString();
@@ -1222,19 +1220,19 @@ public class MjHand : MBehaviour
 	}
 
 	//return the action that will throw the tile. inited as off
-	private GenericTrigger GetTapTrigger(int wtf)
+	private GenericTrigger GetTapTrigger(int idx)
 	{
 		if (seat>0)
 			return null;
 		return ()=>
 		{
-			TapTile(wtf);
+			TapTile(idx);
 		};
 	}
 	//cheat selection
-	private GenericTrigger GetCheatPicker(int wtf)
+	private GenericTrigger GetCheatPicker(int idx)
 	{
-		return ()=>{PickTile(wtf);};
+		return ()=>{PickTile(idx);};
 	}
 	//cheat selection toggle
 	private void PickTile(int idx)
@@ -1747,16 +1745,16 @@ public class MjHand : MBehaviour
 		switch(seat)
 		{
 		case 0:
-			newpos = (2.2f-(float)handStart/3f)*-0.1f*Vector3.right;
+			newpos = (2.2f-handStart/3f)*-0.1f*Vector3.right;
 			break;
 		case 1:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.up;
 			break;
 		case 2:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.right;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.right;
 			break;
 		default:
-			newpos = (5f-(float)handStart/3f)*-0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*-0.1f*Vector3.up;
 			break;
 		}
 		poolIdx=handStart;
@@ -1881,16 +1879,16 @@ public class MjHand : MBehaviour
 		switch(seat)
 		{
 		case 0:
-			newpos = (2.2f-(float)handStart/3f)*-0.1f*Vector3.right;
+			newpos = (2.2f-handStart/3f)*-0.1f*Vector3.right;
 			break;
 		case 1:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.up;
 			break;
 		case 2:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.right;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.right;
 			break;
 		default:
-			newpos = (5f-(float)handStart/3f)*-0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*-0.1f*Vector3.up;
 			break;
 		}
 		poolIdx=handStart;
@@ -2011,16 +2009,16 @@ public class MjHand : MBehaviour
 		switch(seat)
 		{
 		case 0:
-			newpos = (2.2f-(float)handStart/3f)*-0.1f*Vector3.right;
+			newpos = (2.2f-handStart/3f)*-0.1f*Vector3.right;
 			break;
 		case 1:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.up;
 			break;
 		case 2:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.right;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.right;
 			break;
 		default:
-			newpos = (5f-(float)handStart/3f)*-0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*-0.1f*Vector3.up;
 			break;
 		}
 		poolIdx=handStart;
@@ -2114,16 +2112,16 @@ public class MjHand : MBehaviour
 		switch(seat)
 		{
 		case 0:
-			newpos = (2.2f-(float)handStart/3f)*-0.1f*Vector3.right;
+			newpos = (2.2f-handStart/3f)*-0.1f*Vector3.right;
 			break;
 		case 1:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.up;
 			break;
 		case 2:
-			newpos = (5f-(float)handStart/3f)*0.1f*Vector3.right;
+			newpos = (5f-handStart/3f)*0.1f*Vector3.right;
 			break;
 		default:
-			newpos = (5f-(float)handStart/3f)*-0.1f*Vector3.up;
+			newpos = (5f-handStart/3f)*-0.1f*Vector3.up;
 			break;
 		}
 		poolIdx=handStart;
@@ -2254,16 +2252,16 @@ public class MjHand : MBehaviour
 			switch(seat)
 			{
 			case 0:
-				newpos = (2.2f-(float)handStart/3f)*-0.1f*Vector3.right;
+				newpos = (2.2f-handStart/3f)*-0.1f*Vector3.right;
 				break;
 			case 1:
-				newpos = (5f-(float)handStart/3f)*0.1f*Vector3.up;
+				newpos = (5f-handStart/3f)*0.1f*Vector3.up;
 				break;
 			case 2:
-				newpos = (5f-(float)handStart/3f)*0.1f*Vector3.right;
+				newpos = (5f-handStart/3f)*0.1f*Vector3.right;
 				break;
 			default:
-				newpos = (5f-(float)handStart/3f)*-0.1f*Vector3.up;
+				newpos = (5f-handStart/3f)*-0.1f*Vector3.up;
 				break;
 			}
 			poolIdx=handStart;
